@@ -66,7 +66,7 @@ namespace NzICAuthSetupCustomAction
             using (var f = new Form())
             {
                 f.TopMost = true;
-                MessageBox.Show("アンインストールが完了しました。", "サンプルICカード認証ツール", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(f, "アンインストールが完了しました。", "サンプルICカード認証ツール", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 f.TopMost = false;
             }
         }
