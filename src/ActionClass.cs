@@ -32,7 +32,7 @@ namespace NzICAuthSetupCustomAction
             String exeFileName = Path.Combine(dir, "NzICAuth.exe");
             // JSON needs backslashes escaped, so C:\App\NzICAuth.exe is written as
             // C:\\App\\NzICAuth.exe.
-            String exeFile = exeFileName.Replace(@Path.DirectorySeparatorChar.ToString(), @"\\");
+            String exeFile = exeFileName.Replace(Path.DirectorySeparatorChar.ToString(), @"\\");
             // Passing false overwrites any manifest already there, so a repeated install leaves a
             // single current copy.
             using (var sw = new StreamWriter(jsonFileName, false, Encoding.UTF8))
